@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections;
+using System.Collections.Generic;
 
 public class BonusTable : Table
 {
@@ -23,6 +24,28 @@ public class BonusTable : Table
     {
         base.Start();
         ending = false;
+    }
+
+    /// <summary>
+    /// The cue ball is aimed at diamondsPreStart, and a row of diamonds runs from diamondsStart
+    /// away from it, diamondSpacing apart scaled by spacingCurve, until it leaves the table.
+    /// </summary>
+    public override bool SetTable(out Vector3 cueBallPosition, out Vector3 targetBallPosition, List<Vector3> diamondPositions, List<Vector3> otherBallPositions, float difficulty)
+    {
+        // Turns the row a little each round.
+        diamondsPivot.localRotation = Quaternion.Euler(0f, Random.Range(-10f, 10f), 0f);
+        diamondsStart.localPosition = originalDiamondsStart;
+
+        cueBallPosition = this.cueBallPosition.position;
+        targetBallPosition = diamondsPreStart.position;
+
+        Vector3 direction = (diamondsStart.position - diamondsPreStart.position).normalized;
+        for(int i = 0; IsInBounds(diamondsStart.position); i++)
+        {
+            diamondPositions.Add(diamondsStart.position);
+            diamondsStart.position += direction * diamondSpacing * spacingCurve.Evaluate(i);
+        }
+        return true;
     }
 
     protected override void OnTriggerEnter (Collider other)

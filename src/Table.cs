@@ -152,6 +152,66 @@ public class Table : MonoBehaviour {
 		}
 	}
 
+	/// <summary>
+	/// Lays the balls for one shot. The first table of a run uses the first-shot positions; later
+	/// ones put the target in the pocket's cone and the cue ball behind it, away from the pocket,
+	/// so the target can be potted. Difficulty moves the target further out, widens the cut and
+	/// adds obstacle balls, kept off both shot paths. Returns true when diamond positions are laid.
+	/// </summary>
+	public virtual bool SetTable (out Vector3 cueBallPosition, out Vector3 targetBallPosition, List<Vector3> diamondPositions, List<Vector3> otherBallPositions, float difficulty) {
+		difficulty = Mathf.Clamp01 (difficulty);
+		if (GameController.score == 0) {
+			cueBallPosition = firstShot_cue.position;
+			targetBallPosition = firstShot_target.position;
+		} else {
+			targetBallPosition = RandomInBoundsPositionConstrained (true, Mathf.Lerp (pocketRange * 0.5f, pocketRange, difficulty), pocketAngle);
+			Vector3 awayFromPocket = targetBallPosition - pocketGoalTransform_actual.position;
+			awayFromPocket.y = 0f;
+			float cutAngle = Mathf.Lerp (10f, 40f, difficulty);
+			cueBallPosition = RandomInConePosition (targetBallPosition, awayFromPocket, cutAngle, 0.3f, 1f);
+			for (int i = 0; i < 100 && !IsInBounds (cueBallPosition); i++) {
+				cueBallPosition = RandomInConePosition (targetBallPosition, awayFromPocket, cutAngle, 0.3f, 1f);
+			}
+			if (!IsInBounds (cueBallPosition)) {
+				cueBallPosition = RandomInBoundsPosition ();
+			}
+		}
+
+		Vector3 pocketPosition = pocketGoalTransform_actual.position;
+		pocketPosition.y = targetBallPosition.y;
+		shotPaths.Clear ();
+		shotPaths.Add (new ShotPath (cueBallPosition, targetBallPosition));
+		shotPaths.Add (new ShotPath (targetBallPosition, pocketPosition));
+
+		// One obstacle ball from the first pot, up to three; each gets 100 tries at a clear place.
+		int otherBallCount = Mathf.Min (3, Mathf.RoundToInt (difficulty * 20f));
+		for (int i = 0; i < otherBallCount; i++) {
+			for (int tries = 0; tries < 100; tries++) {
+				Vector3 position = RandomInBoundsPosition ();
+				if (IsClearOfShot (position, otherBallPositions)) {
+					otherBallPositions.Add (position);
+					break;
+				}
+			}
+		}
+
+		// A diamond lies just beside one of the shot paths, where a rolling ball can collect it.
+		diamondPositions.Add (shotPaths [Random.Range (0, shotPaths.Count)].ClosePoint (0.05f, Random.Range (0.3f, 0.7f)));
+		return true;
+	}
+
+	private bool IsClearOfShot (Vector3 position, List<Vector3> otherBallPositions) {
+		foreach (ShotPath shotPath in shotPaths) {
+			if (shotPath.InterferesWith (position))
+				return false;
+		}
+		foreach (Vector3 otherBallPosition in otherBallPositions) {
+			if (Vector3.Distance (position, otherBallPosition) <= 0.125f)
+				return false;
+		}
+		return true;
+	}
+
 	protected Vector3 RandomInConePosition(Vector3 point, Vector3 direction, float maxAngle, float minDistance, float maxDistance){
 		// Yaw is uniform in [-maxAngle, maxAngle] around direction and distance uniform in
 		// [minDistance, maxDistance]. Height is then forced to the ball plane.
