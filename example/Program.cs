@@ -11,6 +11,8 @@ public static class Program
 
 	public static void Main ()
 	{
+		// The same draws each time, so the run prints the same tables.
+		UnityEngine.Random.InitState (7);
 		scene = Scene.Build ();
 		EngineHost.Run (1f);
 		Report ("Start");
@@ -46,7 +48,7 @@ public static class Program
 		Console.WriteLine ("   table: {0} turned {1:F0} degrees; {2} diamonds; balls: {3}", table.gameObject.name, Angle (table.transform.forward, Vector3.forward),
 			UnityEngine.Object.FindObjectsOfType<Diamond> ().Length, string.Join (", ", UnityEngine.Object.FindObjectsOfType<Ball> ().Select (b => b.gameObject.name + " " + b.transform.position)));
 		string menu = new [] { scene.mainMenu, scene.gameMenu, scene.continuePrompt, scene.deathMenu }.Where (m => m.activeSelf).Select (m => m.name).FirstOrDefault ();
-		Console.WriteLine ("   menu: {0}; score {1}; best {2}; coins {3}; playing {4}", menu, scene.scoreText.text,
-			PlayerPrefs.GetInt ("best", 0), scene.coinsText.text, GameController.playing);
+		Console.WriteLine ("   menu: {0}{1}; score {2}; best {3}; coins {4}; playing {5}", menu, scene.deathMenu.activeSelf && scene.newBestMark.activeSelf ? " (new best)" : "",
+			scene.scoreText.text, PlayerPrefs.GetInt ("best", 0), scene.coinsText.text, GameController.playing);
 	}
 }

@@ -14,8 +14,8 @@ public static class EngineHost
 	/// <summary>Forgets every object, the time, the input and the log, for a new scene.</summary>
 	public static void Reset ()
 	{
-		foreach (GameObject go in UnityEngine.Object.live.OfType<GameObject> ().ToList ())
-			UnityEngine.Object.Destroy (go);
+		foreach (UnityEngine.Object obj in UnityEngine.Object.live)
+			obj.destroyed = true;
 		UnityEngine.Object.live.Clear ();
 		Time.time = Time.deltaTime = 0f;
 		Time.frameCount = 0;

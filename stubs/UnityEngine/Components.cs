@@ -101,9 +101,8 @@ namespace UnityEngine
 		[SerializeField]
 		Color startColor;
 
-		public bool isPlaying { get; private set; }
-		public void Play () { isPlaying = true; }
-		public void Stop () { isPlaying = false; }
+		public void Play () { }
+		public void Stop () { }
 		public void Clear () { }
 
 		public MainModule main => new MainModule (this);
