@@ -31,7 +31,6 @@ namespace UnityEngine
 		public static Vector3 operator - (Vector3 a, Vector3 b) => new Vector3 (a.x - b.x, a.y - b.y, a.z - b.z);
 		public static Vector3 operator - (Vector3 a) => new Vector3 (-a.x, -a.y, -a.z);
 		public static Vector3 operator * (Vector3 a, float d) => new Vector3 (a.x * d, a.y * d, a.z * d);
-		public static Vector3 operator * (float d, Vector3 a) => a * d;
 		public static Vector3 operator / (Vector3 a, float d) => new Vector3 (a.x / d, a.y / d, a.z / d);
 		// Approximate, as the engine's: vectors closer than 1e-5 are equal.
 		public static bool operator == (Vector3 a, Vector3 b) => (a - b).sqrMagnitude < 1e-10f;
@@ -197,7 +196,6 @@ namespace UnityEngine
 		public static bool operator != (Color x, Color y) => !(x == y);
 		public override bool Equals (object other) => other is Color c && this == c;
 		public override int GetHashCode () => r.GetHashCode () ^ g.GetHashCode () ^ b.GetHashCode () ^ a.GetHashCode ();
-		public override string ToString () => string.Format ("RGBA({0:F2}, {1:F2}, {2:F2}, {3:F2})", r, g, b, a);
 	}
 
 	public struct Rect
