@@ -22,17 +22,10 @@ public class FeatureTests
 	static GameObject Look (Cue cue, Cue.CueVisualType type) =>
 		TableTests.Get<Cue.CueVisual[]> (cue, "cueVisuals").Single (v => v.visualType == type).visualObject;
 
-	static Scene Started ()
-	{
-		Scene scene = Scene.Build ();
-		EngineHost.Run (1f);
-		return scene;
-	}
-
 	[Fact]
 	public void LoadThemeRecoloursAndEasesTheGradientAndSwitchCueTypeShowsTheChosenLook ()
 	{
-		Scene scene = Started ();
+		Scene scene = PlayTests.Started ();
 		ThemeDefinition night = scene.themes.GetThemeDefinition (ThemeType.NIGHT);
 		scene.game.LoadTheme (ThemeType.NIGHT);
 		Assert.Equal (night.dotIndicatorColor, scene.dotIndicator.color);
@@ -56,7 +49,7 @@ public class FeatureTests
 	[Fact]
 	public void AGiftUnlocksALockedPrizeWhichIsUsedWhenThePrizeMenuCloses ()
 	{
-		Scene scene = Started ();
+		Scene scene = PlayTests.Started ();
 		PlayerPrefs.SetInt ("theme" + (int)ThemeType.NIGHT, 1);
 		scene.prizeMenu.SetActive (true);
 		EngineHost.Step (Scene.Frame);
@@ -104,7 +97,7 @@ public class FeatureTests
 	[Fact]
 	public void TheScoreIsRenderedAndSharedInTheDevicesLanguage ()
 	{
-		Scene scene = Started ();
+		Scene scene = PlayTests.Started ();
 		GameController.score = 3;
 		scene.screenshot.Render ();
 		Assert.Equal ("3", scene.screenshotText.text);
@@ -172,7 +165,7 @@ public class FeatureTests
 	[Fact]
 	public void StartAppliesTheLayoutOfTheNearestAspectRatio ()
 	{
-		Scene scene = Started ();
+		Scene scene = PlayTests.Started ();
 		Assert.Equal (5f, scene.camera.orthographicSize);
 		Assert.Equal (new Vector3 (0f, -120f, 0f), scene.coinsText.transform.localPosition);
 		scene = Scene.Build ();
@@ -214,7 +207,7 @@ public class FeatureTests
 	[Fact]
 	public void BallsRollTakeTheirColoursAndAreReleasedByAPocket ()
 	{
-		Scene scene = Started ();
+		Scene scene = PlayTests.Started ();
 		Ball ball = scene.CueBall;
 		Transform roll = TableTests.Get<Transform> (ball, "rollVisualTransform");
 		Quaternion before = roll.rotation;
@@ -240,7 +233,7 @@ public class FeatureTests
 	[Fact]
 	public void FollowersKeepTheirPositionsAndRotationsEachFrame ()
 	{
-		Scene scene = Started ();
+		Scene scene = PlayTests.Started ();
 		GameObject go = Scene.Make ("Followers", null);
 		Transform leader = Scene.Make ("Leader", null).transform;
 		leader.position = new Vector3 (1f, 2f, 3f);

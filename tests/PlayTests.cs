@@ -6,10 +6,17 @@ public class PlayTests
 {
 	public static Table ActiveTable => Object.FindObjectsOfType<Table> ().Single ();
 
-	public static Scene Play (bool rewardedAdLoaded = false)
+	/// <summary>The scene after its first second: Start has laid the first table.</summary>
+	public static Scene Started (bool rewardedAdLoaded = false)
 	{
 		Scene scene = Scene.Build (rewardedAdLoaded);
 		EngineHost.Run (1f);
+		return scene;
+	}
+
+	public static Scene Play (bool rewardedAdLoaded = false)
+	{
+		Scene scene = Started (rewardedAdLoaded);
 		scene.game.StartGame ();
 		EngineHost.Run (1f);
 		return scene;
@@ -27,8 +34,7 @@ public class PlayTests
 	[Fact]
 	public void StartLaysTheFirstTable ()
 	{
-		Scene scene = Scene.Build ();
-		EngineHost.Run (1f);
+		Scene scene = Started ();
 		Table table = ActiveTable;
 		Assert.Equal ("SideTable(Clone)", table.gameObject.name);
 		Assert.True (table.transform.forward == Vector3.forward * -1f);
@@ -40,9 +46,7 @@ public class PlayTests
 	[Fact]
 	public void PottingTheTargetScoresAndLaysTheNextTable ()
 	{
-		Scene scene = Scene.Build ();
-		EngineHost.Run (1f);
-		scene.game.StartGame ();
+		Scene scene = Play ();
 		Table first = ActiveTable;
 		Vector3 aim = scene.TargetBall.transform.position - scene.CueBall.transform.position;
 		scene.Shoot (aim);
@@ -111,8 +115,7 @@ public class PlayTests
 	[Fact]
 	public void TheBonusRoundPaysForItsDiamondsAndReturnsToTheMainMenu ()
 	{
-		Scene scene = Scene.Build ();
-		EngineHost.Run (1f);
+		Scene scene = Started ();
 		scene.game.PlayBonus ();
 		EngineHost.Run (1f);
 		Assert.IsType<BonusTable> (ActiveTable);
@@ -149,8 +152,7 @@ public class PlayTests
 	[Fact]
 	public void AMovingBallCollectsADiamondAndAUIDiamondAddsACoin ()
 	{
-		Scene scene = Scene.Build ();
-		EngineHost.Run (1f);
+		Scene scene = Started ();
 		Diamond diamond = ObjectPoolManager.CreatePooled (scene.diamondPrefab, Vector3.zero, Quaternion.identity).GetComponent<Diamond> ();
 		EngineHost.Step (Scene.Frame);
 		Ball ball = scene.CueBall;

@@ -84,8 +84,7 @@ public class TableRuleTests
 	[Fact]
 	public void NoTableRepeatsBothThePrefabAndTheAngleOfTheOneBefore ()
 	{
-		Scene scene = Scene.Build ();
-		EngineHost.Run (1f);
+		Scene scene = PlayTests.Started ();
 		GameController.score = 1;
 		string last = "";
 		HashSet<string> seen = new HashSet<string> ();
@@ -103,8 +102,7 @@ public class TableRuleTests
 	[Fact]
 	public void BonusTableLaysARowOfDiamondsFromItsStartUntilItsBounds ()
 	{
-		Scene scene = Scene.Build ();
-		EngineHost.Run (1f);
+		Scene scene = PlayTests.Started ();
 		scene.game.PlayBonus ();
 		BonusTable table = Object.FindObjectsOfType<BonusTable> ().Single ();
 		for (int i = 0; i < 2; i++) {
