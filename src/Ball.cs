@@ -123,7 +123,7 @@ public class Ball : MonoBehaviour
                     Table.cueBallMadeContact = true;
                 // Both balls receive this event, so only the one with the larger instance ID plays
                 // the sound. This makes one click per contact.
-                if(GetInstanceID() > other.gameObject.GetInstanceID())
+                if(gameObject.GetInstanceID() > other.gameObject.GetInstanceID())
                 {
                     // Relative speeds from 0 to 2.9 map to 0 to 1. Below 0.5 the softer clip is
                     // used.

@@ -37,9 +37,9 @@ public class Diamond : MonoBehaviour
 		frozen = true;
 	}
 	
-	private void Start ()
+	private void OnEnable ()
 	{
-		// Start clears state so a reused instance begins hovering again after a previous hide.
+		// OnEnable clears state so a re-enabled or reused instance hovers again after a previous hide.
 		StopAllCoroutines ();
 		
 		sinTransform.localScale = Vector3.one;

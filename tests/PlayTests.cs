@@ -165,13 +165,17 @@ public class PlayTests
 		EngineHost.Run (1f);
 		Assert.Empty (Object.FindObjectsOfType<PointIndicator> ());
 		Assert.False (TableTests.Get<Transform> (diamond, "sinTransform").gameObject.activeSelf);
+		diamond.gameObject.SetActive (false);
+		diamond.gameObject.SetActive (true);
+		diamond.gameObject.SendMessage ("OnTriggerEnter", ball.GetComponent<Collider> ());
+		Assert.Equal ("2", scene.coinsText.text);
 
 		RectTransform coins = scene.coinsText.GetComponent<RectTransform> ();
 		coins.anchoredPosition3D = new Vector3 (400f, 900f, 0f);
 		UIDiamond flying = ObjectPoolManager.CreatePooled (scene.uiDiamondPrefab, Vector3.zero, Quaternion.identity).GetComponent<UIDiamond> ();
 		flying.Setup ((RectTransform)coins.parent, scene.scoreText.GetComponent<RectTransform> (), coins);
 		EngineHost.Run (3f);
-		Assert.Equal ("2", scene.coinsText.text);
+		Assert.Equal ("3", scene.coinsText.text);
 		Assert.True (flying == null);
 	}
 }
