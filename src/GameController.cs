@@ -322,12 +322,12 @@ public class GameController : MonoBehaviour {
 		cameraTarget = Vector3.zero;
 
 		if(!bonus){
-			Table chosenTablePrefab;
+			Table chosenTable;
 			// The first table of a run is always the side table turned 180 degrees.
 			if(score == 0){
 				lastPrefab = tableSidePrefab;
 				lastAngle = 180;
-				chosenTablePrefab = ObjectPoolManager.CreatePooled(lastPrefab, Vector3.zero, Quaternion.Euler(0f, lastAngle, 0f)).GetComponent<Table>();
+				chosenTable = ObjectPoolManager.CreatePooled(lastPrefab, Vector3.zero, Quaternion.Euler(0f, lastAngle, 0f)).GetComponent<Table>();
 			}else{
 				GameObject newTablePrefab = (Random.Range(0, 2) == 0 ? tableSidePrefab : tableCornerPrefab);
 				float newAngle = Random.Range(0, 4) * 90;
@@ -343,7 +343,7 @@ public class GameController : MonoBehaviour {
 
 				lastPrefab = newTablePrefab;
 				lastAngle = newAngle;
-				chosenTablePrefab = ObjectPoolManager.CreatePooled(lastPrefab, Vector3.zero, Quaternion.Euler(0f, lastAngle, 0f)).GetComponent<Table>();
+				chosenTable = ObjectPoolManager.CreatePooled(lastPrefab, Vector3.zero, Quaternion.Euler(0f, lastAngle, 0f)).GetComponent<Table>();
 			}
 
 			Vector3 cueBallPosition;
@@ -352,10 +352,10 @@ public class GameController : MonoBehaviour {
 			List<Vector3> diamondPositions = new List<Vector3>();
 
 			activeDiamonds.Clear();
-			chosenTablePrefab.SetThemeMaterial(themeMaterial);
+			chosenTable.SetThemeMaterial(themeMaterial);
 			// Diamonds appear only when SetTable returns true and the countdown has reached zero;
 			// in every other case the countdown drops by one.
-			if(chosenTablePrefab.SetTable(out cueBallPosition, out targetBallPosition, diamondPositions, otherBallPositions, difficulty) && nextDiamond <= 0){
+			if(chosenTable.SetTable(out cueBallPosition, out targetBallPosition, diamondPositions, otherBallPositions, difficulty) && nextDiamond <= 0){
 				for(int i = 0; i < diamondPositions.Count; i++){
 					Diamond newDiamond = ObjectPoolManager.CreatePooled(diamondPrefab, diamondPositions[i], Quaternion.identity).GetComponent<Diamond>();
 					newDiamond.transform.localScale = Vector3.one;
@@ -374,7 +374,7 @@ public class GameController : MonoBehaviour {
 			cue.ball = cueBall.GetComponent<Rigidbody>();
 			Ball targetBall = ObjectPoolManager.CreatePooled(targetBallPrefab, targetBallPosition, Random.rotation).GetComponent<Ball>();
 
-			activeTable = chosenTablePrefab;
+			activeTable = chosenTable;
 			activeCue = cue;
 			activeBalls.Clear();
 			activeBalls.Add(cueBall);
@@ -388,8 +388,8 @@ public class GameController : MonoBehaviour {
 				}
 			}
 		}else{
-			Table chosenTablePrefab;
-			chosenTablePrefab = ObjectPoolManager.CreatePooled(bonusTablePrefab, Vector3.zero, Quaternion.Euler(Vector3.up * -90f)).GetComponent<Table>();
+			Table chosenTable;
+			chosenTable = ObjectPoolManager.CreatePooled(bonusTablePrefab, Vector3.zero, Quaternion.Euler(Vector3.up * -90f)).GetComponent<Table>();
 			
 			
 			Vector3 cueBallPosition;
@@ -398,8 +398,8 @@ public class GameController : MonoBehaviour {
 			List<Vector3> diamondPositions = new List<Vector3>();
 			
 			activeDiamonds.Clear();
-			chosenTablePrefab.SetThemeMaterial(themeMaterial);
-			if(chosenTablePrefab.SetTable(out cueBallPosition, out targetBallPosition, diamondPositions, otherBallPositions, difficulty)){
+			chosenTable.SetThemeMaterial(themeMaterial);
+			if(chosenTable.SetTable(out cueBallPosition, out targetBallPosition, diamondPositions, otherBallPositions, difficulty)){
 				for(int i = 0; i < diamondPositions.Count; i++){
 					Diamond newDiamond = ObjectPoolManager.CreatePooled(diamondPrefab, diamondPositions[i], Quaternion.identity).GetComponent<Diamond>();
 					// The last diamond on a bonus table is the large one, scaled 1.8 and worth 20
@@ -422,7 +422,7 @@ public class GameController : MonoBehaviour {
 			Cue cue = ObjectPoolManager.CreatePooled(cuePrefab, cueBall.transform.position, Quaternion.LookRotation(targetBallPosition - cueBallPosition)).GetComponent<Cue>();
 			cue.ball = cueBall.GetComponent<Rigidbody>();
 			
-			activeTable = chosenTablePrefab;
+			activeTable = chosenTable;
 			activeCue = cue;
 			activeBalls.Clear();
 			activeBalls.Add(cueBall);
